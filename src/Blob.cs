@@ -203,7 +203,7 @@ public class Blob : MonoBehaviour {
 		if (parent != null) {
 			// GameOver if the hammer collides while he is falling
 			if (parent.gameObject == hammer.gameObject && hammer.state == HAMMER_STATE.FALLING) {
-				GameScene.instance.EndGame();
+				GameScene.instance.EndGame(0, false);
 			}
 			else {
 				Tile tile = parent.GetComponent<Tile>();

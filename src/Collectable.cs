@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum COLLECTABLE_TYPE { NONE, COIN, GEM }
+
 public class Collectable : MonoBehaviour {
 
 	private const float PIXELS_TO_UNITS = 128f;

@@ -1,6 +1,9 @@
 using UnityEngine;
+using DarkTonic.MasterAudio;
 using System.Collections;
 using System.Collections.Generic;
+
+public enum GameState { INTRO, PLAYING, PAUSED, DEAD, WIN }
 
 /// <summary>
 /// Drives one round: the hammer strikes, tiles and collectables scroll up, and the game ends on

@@ -1,6 +1,9 @@
 using UnityEngine;
+using DarkTonic.MasterAudio;
 using System.Collections;
 using System.Collections.Generic;
+
+public enum HAMMER_STATE { AIMING, FALLING, FOLDING, DEAD }
 
 /// <summary>
 /// Cycles AIMING → FALLING → FOLDING → AIMING; DEAD stops Step from moving it.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DarkTonic.MasterAudio;
 using System.Collections;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;

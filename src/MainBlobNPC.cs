@@ -1,4 +1,5 @@
 using UnityEngine;
+using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Title-screen blob. Its pupil tracks a target or a stored point, it jumps at random, and it stops

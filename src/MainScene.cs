@@ -1,4 +1,5 @@
 using UnityEngine;
+using DarkTonic.MasterAudio;
 
 public class MainScene : MonoBehaviour {
 	private const float LOGO_POSITION_FACTOR = 3.5f;
