@@ -93,7 +93,7 @@ public class MainBlobNPC : BlobNPC {
 			eyeState = EYE_STATE.IDLE;
 		}
 		
-		if(gameObject.name == "mainKidBlobNPC" && ship == null && !dadLeft && Random.value < CHANGE_TARGET_RANDOM_FACTOR) {
+		if(gameObject.name == "kidBlobNPC" && ship == null && !dadLeft && Random.value < CHANGE_TARGET_RANDOM_FACTOR) {
 			GetTarget();
 		}
 	}

@@ -104,4 +104,17 @@ public class TitleTests {
 		Assert.DoesNotContain("sound jumpSfx", lines);
 		Assert.NotNull(GameObject.Find("container/ground/sheBlobNPC"));
 	}
+
+	[Fact]
+	public void Kid_TurnsFromOneParentToTheOther() {
+		using Run run = new Run();
+		Transform pupil = Run.Find("container/ground/kidBlobNPC/pupil").transform;
+		HashSet<int> sides = new HashSet<int>();
+		for (int i = 0; i < 595; i++) {
+			Engine.Step();
+			sides.Add(Math.Sign(pupil.localPosition.x));
+		}
+		Assert.Contains(-1, sides);
+		Assert.Contains(1, sides);
+	}
 }
