@@ -10,7 +10,6 @@ namespace DarkTonic.MasterAudio {
 
 	public class MasterAudioGroup {
 		public readonly Transform transform = new Transform();
-		internal bool playing;
 		internal Fade fade = new Fade(1);
 
 		public float volume { get { return fade.Value; } }
@@ -38,11 +37,12 @@ namespace DarkTonic.MasterAudio {
 		public static float PlaylistVolume { get { return playlistFade.Value; } }
 
 		public static void PlaySound(string sType) {
-			GrabGroup(sType).playing = true;
+			GrabGroup(sType);
 			if (!MixerMuted) Console.WriteLine("sound " + sType);
 		}
 
-		public static void StopAllOfSound(string sType) { GrabGroup(sType).playing = false; }
+		/// <summary>Nothing is heard, so nothing goes on sounding: only the group is made.</summary>
+		public static void StopAllOfSound(string sType) { GrabGroup(sType); }
 
 		public static MasterAudioGroup GrabGroup(string sType) {
 			if (!groups.ContainsKey(sType)) groups[sType] = new MasterAudioGroup();

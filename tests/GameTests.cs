@@ -16,7 +16,7 @@ public class GameTests {
 		run.Do("click container/buttons/playButton", "frames 1");
 		Assert.Equal(GameState.INTRO, GameScene.instance.state);
 		Assert.False(MasterAudio.PlaylistPlaying);
-		Assert.False(Run.Find("intro/splash0").activeSelf);
+		Assert.False(Run.Find("intro/splash0").activeInHierarchy);
 
 		run.Until(() => GameScene.instance.state == GameState.PLAYING, 2000);
 		Assert.InRange(Time.time, 25f, 27.5f);
@@ -24,12 +24,12 @@ public class GameTests {
 			"sound splashIntro0Sfx", "sound jumpSfx", "sound camera2Sfx", "sound exclamationSfx");
 		Assert.Null(Run.Find("intro/blobNPC0"));
 		Assert.Null(Run.Find("intro/blobNPC1"));
-		Assert.True(Run.Find("intro/splash0").activeSelf && Run.Find("intro/splash1").activeSelf);
+		Assert.True(Run.Find("intro/splash0").activeInHierarchy && Run.Find("intro/splash1").activeInHierarchy);
 		Assert.Null(Run.Find("intro/exclamation"));
 		Assert.True(Velocity("blob").y > 0);
 		Assert.Null(Run.Find("blob").GetComponent<BlobNPC>());
 		Assert.Equal(0f, Camera.main.transform.position.y, 3);
-		Assert.True(Run.Find("ui").activeSelf && Run.Find("instructionsKeys").activeSelf);
+		Assert.True(Run.Find("ui").activeInHierarchy && Run.Find("instructionsKeys").activeInHierarchy);
 		Assert.Null(Run.Find("instructionsTouch"));
 		Assert.True(MasterAudio.PlaylistPlaying);
 	}

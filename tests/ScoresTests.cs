@@ -97,8 +97,8 @@ public class ScoresTests {
 	public void Sharing_PostsTheMessages_AndTheScenesShareButtonsStayHidden() {
 		using Run run = new Run();
 		ShowScores(run, 10, 1);
-		Assert.False(Run.Find("container/buttons/facebookButton").activeSelf);
-		Assert.False(Run.Find("container/buttons/twitterButton").activeSelf);
+		Assert.False(Run.Find("container/buttons/facebookButton").activeInHierarchy);
+		Assert.False(Run.Find("container/buttons/twitterButton").activeInHierarchy);
 		run.Next();
 
 		Utils.PostFacebookBeforeGame();

@@ -21,8 +21,8 @@ public class TitleTests {
 		BoxCollider2D[] walls = Run.Find("colliders").GetComponents<BoxCollider2D>();
 		Assert.Equal(3f, walls[0].center.x, 3);
 		Assert.Equal(-3f, walls[1].center.x, 3);
-		Assert.False(Run.Find("container/buttons/facebookButton").activeSelf);
-		Assert.False(Run.Find("container/buttons/twitterButton").activeSelf);
+		Assert.False(Run.Find("container/buttons/facebookButton").activeInHierarchy);
+		Assert.False(Run.Find("container/buttons/twitterButton").activeInHierarchy);
 
 		run.Do("click container/buttons/playButton");
 		Assert.NotNull(GameObject.Find("app"));
@@ -33,13 +33,13 @@ public class TitleTests {
 	public void SoundToggle_MutesAndUnmutes_AndAGameLoadedWhileMutedStaysSilent() {
 		using Run run = new Run();
 		run.Do("frames 5");
-		Assert.False(Run.Find("volumeOnButton").activeSelf);
+		Assert.False(Run.Find("volumeOnButton").activeInHierarchy);
 
 		run.Do("click volumeOffButton");
 		Assert.Equal(1, PlayerPrefs.GetInt("audioMuted"));
 		Assert.True(MasterAudio.MixerMuted && MasterAudio.PlaylistsMuted);
-		Assert.True(Run.Find("volumeOnButton").activeSelf);
-		Assert.False(Run.Find("volumeOffButton").activeSelf);
+		Assert.True(Run.Find("volumeOnButton").activeInHierarchy);
+		Assert.False(Run.Find("volumeOffButton").activeInHierarchy);
 		// The blobs' first jumps come after 3 s.
 		run.Do("frames 240");
 		Assert.DoesNotContain(run.Next(), line => line.StartsWith("sound"));
@@ -47,7 +47,7 @@ public class TitleTests {
 		run.Do("click volumeOnButton", "frames 300");
 		Assert.Equal(0, PlayerPrefs.GetInt("audioMuted"));
 		Assert.False(MasterAudio.MixerMuted || MasterAudio.PlaylistsMuted);
-		Assert.False(Run.Find("volumeOnButton").activeSelf);
+		Assert.False(Run.Find("volumeOnButton").activeInHierarchy);
 		Assert.Contains("sound jumpSfx", run.Next());
 
 		run.Do("click volumeOffButton", "click container/buttons/playButton", "frames 600");
