@@ -8,7 +8,7 @@ public class GameTests {
 
 	static Vector2 Velocity(string blob) { return Run.Find(blob).GetComponent<JellySprite>().ReferencePoints[0].Body2D.velocity; }
 
-	static string Press(string key) { return "hold " + key + "\nframes 1\nrelease " + key; }
+	static string[] Press(string key) { return new[] { "hold " + key, "frames 1", "release " + key }; }
 
 	[Fact]
 	public void FirstRound_PlaysTheLongIntro_ThenStartsTheGame() {
@@ -101,20 +101,20 @@ public class GameTests {
 		// A tile beside the blob, at its height, mid-screen.
 		run.Do("move tiles/tileMobile(Clone) 0 0", "move blob 0.9 0");
 
-		run.Do(Press("RightArrow").Split('\n'));
+		run.Do(Press("RightArrow"));
 		Assert.True(Velocity("blob").x > 0);
 		Assert.NotNull(Run.Find("instructionsKeys"));
 		run.Do("frames 61");
 		Assert.Null(Run.Find("instructionsKeys"));
 
 		run.Next();
-		run.Do(Press("UpArrow").Split('\n'));
+		run.Do(Press("UpArrow"));
 		Assert.DoesNotContain("sound jumpSfx", run.Next());
 		run.Do("touch blob tiles/tileMobile(Clone)/background");
-		run.Do(Press("UpArrow").Split('\n'));
+		run.Do(Press("UpArrow"));
 		Assert.Contains("sound jumpSfx", run.Next());
 		run.Do("frames 10");
-		run.Do(Press("UpArrow").Split('\n'));
+		run.Do(Press("UpArrow"));
 		Assert.DoesNotContain("sound jumpSfx", run.Next());
 
 		JellySprite.ReferencePoint point = Run.Find("blob").GetComponent<JellySprite>().ReferencePoints[0];
@@ -163,13 +163,13 @@ public class GameTests {
 		run.StartRound();
 		Transform tile = GameScene.instance.tiles.Last().transform;
 
-		run.Do(Press("P").Split('\n'));
+		run.Do(Press("P"));
 		Assert.Equal(GameState.PAUSED, GameScene.instance.state);
 		float y = tile.position.y;
 		run.Do("frames 120");
 		Assert.Equal(y, tile.position.y);
 
-		run.Do(Press("P").Split('\n'));
+		run.Do(Press("P"));
 		Assert.Equal(GameState.PLAYING, GameScene.instance.state);
 		run.Do("frames 120");
 		Assert.True(tile.position.y > y);
