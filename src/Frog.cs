@@ -32,14 +32,12 @@ public class Frog : MonoBehaviour {
 			frameCounter++;
 			// Advances one sprite every second frame, which is 30 sprites per second at 60 fps.
 			if (frameCounter % FRAME_RATE_DIVISOR == 0) {
-				spriteIndex++;
 				// A finished clip falls back to idle, so the idle clip itself loops.
-				if (spriteIndex <= animationEndIndex) {
-					spriteRenderer.sprite = sprites[spriteIndex];	
-				}
-				else {
+				if (spriteIndex > animationEndIndex) {
 					Play(ANIMATIONS.IDLE);
 				}
+				spriteRenderer.sprite = sprites[spriteIndex];	
+				spriteIndex++;
 			}
 		}
 	}
