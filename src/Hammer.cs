@@ -239,8 +239,8 @@ public class Hammer : MonoBehaviour
 			count = targets.Count;
 			if (count > 0 && Random.value < 0.9f)
 			{
-				// Random.value can be 1, which would index one past the end.
-				Tile target = targets[Mathf.FloorToInt(count * Random.value)];
+				// Random.value can be 1, which takes the last target.
+				Tile target = targets[Mathf.Min(Mathf.FloorToInt(count * Random.value), count - 1)];
 				targetPosX = target.transform.position.x;
 			
 				if (Random.value < 0.5f)

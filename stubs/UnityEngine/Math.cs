@@ -73,6 +73,8 @@ namespace UnityEngine {
 
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 
+		public static int Min(int a, int b) { return Math.Min(a, b); }
+
 		public static float Abs(float f) { return Math.Abs(f); }
 
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
