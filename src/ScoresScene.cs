@@ -122,19 +122,19 @@ public class ScoresScene : MonoBehaviour {
 				// The reply is read as a zero-based place, so 0 is shown as 1ST.
 				rank = intResult + 1;
 				
-				// 11, 12 and 13 show as 11TH, 12TH and 13TH; 21 shows 21TH.
-				if(rank > 3) {
+				// 11, 12 and 13 show as 11TH, 12TH and 13TH; 21 shows 21ST.
+				if(rank > 3 && (rank % 10 == 0 || rank % 10 > 3 || rank % 100 / 10 == 1)) {
 					rankTF.text = rank + "TH";
 				}else {
-					switch(rank) {
+					switch(rank % 10) {
 					case 1:
-						rankTF.text = "1ST";
+						rankTF.text = rank + "ST";
 						break;
 					case 2:
-						rankTF.text = "2ND";
+						rankTF.text = rank + "ND";
 						break;
 					case 3:
-						rankTF.text = "3RD";
+						rankTF.text = rank + "RD";
 						break;
 					}
 				}

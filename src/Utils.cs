@@ -70,19 +70,20 @@ public class Utils
 		
 		// A rank of -1 means no world rank, and the rank sentence is left out.
 		if (rank != -1f) {
-			// Ranks above 3 take "th", e.g. 4 gives "4th".
-			if (rank > 3) {
+			// Ranks above 3 take "th", e.g. 4 gives "4th", but for those ending in 1, 2 or 3 outside the
+			// teens: 21 gives "21st".
+			if (rank > 3 && (rank % 10 == 0 || rank % 10 > 3 || rank % 100 / 10 == 1)) {
 				rankStr = rank + "th";
 			} else {
-				switch (rank) {
+				switch (rank % 10) {
 				case 1:
-					rankStr = "1st";
+					rankStr = rank + "st";
 					break;
 				case 2:
-					rankStr = "2nd";
+					rankStr = rank + "nd";
 					break;
 				case 3:
-					rankStr = "3rd";
+					rankStr = rank + "rd";
 					break;
 				}
 			}
