@@ -13,7 +13,7 @@ public class Blob : MonoBehaviour {
 	private const float JUMP_FORCE = 250f;
 	private static Vector2 JUMP_FORCE_VECTOR = new Vector2(0, JUMP_FORCE);
 	private const float TIME_SINCE_LAST_COLLISION_TO_JUMP = 0.15f;
-	private const float TIME_SINCE_LAST_HORIZONTAL_COLLISION_TOP_STOP_CLIMBING = 0.05f;
+	private const float TIME_SINCE_LAST_HORIZONTAL_COLLISION_TO_STOP_CLIMBING = 0.05f;
 	private const float DOUBLE_CLICK_MIN_TIME = 0.2f;
 	private const float GRAVITY_SCALE = 2f;
 	private const float CLIMB_GRAVITY_SCALE = -1f;
@@ -100,7 +100,7 @@ public class Blob : MonoBehaviour {
 		}
 		
 		// Stop the climb if we are falling
-		if (Time.time - lastCollisionTime > TIME_SINCE_LAST_HORIZONTAL_COLLISION_TOP_STOP_CLIMBING) {
+		if (Time.time - lastCollisionTime > TIME_SINCE_LAST_HORIZONTAL_COLLISION_TO_STOP_CLIMBING) {
 			climbing = false;
 			ChangeGravityScale(GRAVITY_SCALE);
 		}

@@ -55,7 +55,7 @@ public class GameScene : MonoBehaviour
 
 	// TMP VARIABLES //
 	private float speed = INITIAL_SPEED;
-	private float totalProgres = 0;
+	private float totalProgress = 0;
 	private float progress = 0;
 	private int points = 0;
 	private float displayedPoints;
@@ -216,7 +216,7 @@ public class GameScene : MonoBehaviour
 				{	
 					float tileLeftX = tile.transform.position.x - 0.5f;
 					float tileRightX = tile.transform.position.x + 0.5f;
-					float tileProyectionY = tile.transform.position.y;
+					float tileProjectionY = tile.transform.position.y;
 	
 					// Counts a tile as under the head when either of its edges lies strictly
 					// inside the head's span. A tile aligned exactly with the head is missed.
@@ -226,9 +226,9 @@ public class GameScene : MonoBehaviour
 						{
 							// The >= lets the highest tile win. Its damage is applied as the loop
 							// goes, so a lower tile visited earlier may also take damage.
-							if (tile.strength > 0 && tileProyectionY >= maxTYPosition)
+							if (tile.strength > 0 && tileProjectionY >= maxTYPosition)
 							{
-								maxTYPosition = tileProyectionY;
+								maxTYPosition = tileProjectionY;
 								
 								if (tile.strength != Tile.INFINITE_STRENGTH)
 								{
@@ -308,14 +308,14 @@ public class GameScene : MonoBehaviour
 		}
 		
 		// update progress
-		totalProgres += deltaSpeed;
+		totalProgress += deltaSpeed;
 		progress += deltaSpeed;
 		// Adds one row per unit scrolled. Any overshoot past 1 is dropped, because progress resets
 		// to 0.
 		if (progress > 1)
 		{
-			RowFactory.AddRow(totalProgres);
-			hammer.ChangeLevel(totalProgres);
+			RowFactory.AddRow(totalProgress);
+			hammer.ChangeLevel(totalProgress);
 			progress = 0;
 		}
 		
@@ -444,7 +444,7 @@ public class GameScene : MonoBehaviour
 		}
 		
 		// Depth is total scroll times 10, so 2.37 units shows as 23.
-		depthText.text = Mathf.FloorToInt(totalProgres * COLLECTED_ANIMATION_FACTOR).ToString();
+		depthText.text = Mathf.FloorToInt(totalProgress * COLLECTED_ANIMATION_FACTOR).ToString();
 	}
 	
 	public void StartGame()
@@ -533,7 +533,7 @@ public class GameScene : MonoBehaviour
 	{
 		App.score = points;
 		// Uses the same times-10 scale as the depth display.
-		App.depth = Mathf.FloorToInt(totalProgres * COLLECTED_ANIMATION_FACTOR);
+		App.depth = Mathf.FloorToInt(totalProgress * COLLECTED_ANIMATION_FACTOR);
 		
 		Instantiate(Resources.Load(win ? "Prefabs/blobWins" : "Prefabs/frogWins") as GameObject);
 
@@ -543,12 +543,12 @@ public class GameScene : MonoBehaviour
 		StartCoroutine(SwitchToScoresScene());
 	}
 	
-	public Tile AddTile(int foregroundTextureIndex, int backgroundTextueIndex, int strength, float posX, float posY, COLLECTABLE_TYPE type = COLLECTABLE_TYPE.NONE, bool showVein = false)
+	public Tile AddTile(int foregroundTextureIndex, int backgroundTextureIndex, int strength, float posX, float posY, COLLECTABLE_TYPE type = COLLECTABLE_TYPE.NONE, bool showVein = false)
 	{
 		GameObject tileIns = Instantiate(Resources.Load("Prefabs/tileMobile") as GameObject) as GameObject;
 		tileIns.transform.parent = tilesGO.transform;
 		Tile tile = tileIns.GetComponent<Tile>();
-		tile.Initialize(foregroundTextureIndex, backgroundTextueIndex, strength, new Vector2(posX, posY), type, showVein);
+		tile.Initialize(foregroundTextureIndex, backgroundTextureIndex, strength, new Vector2(posX, posY), type, showVein);
 		tiles.Add(tile);
 		
 		return tile;

@@ -58,15 +58,15 @@ public class Hammer : MonoBehaviour
 
 		// The fraction of a unit that the screen height falls short of a whole number. Example: a
 		// height of 9.3 gives 0.7. The frog and chairs are lowered by it.
-		float screenHeightReminder = 1 - (App.SCREEN_HEIGHT % 1);
+		float screenHeightRemainder = 1 - (App.SCREEN_HEIGHT % 1);
 		Vector3 localPosition = transform.FindChild("frog").transform.localPosition;
-		localPosition.y -= screenHeightReminder;
+		localPosition.y -= screenHeightRemainder;
 		transform.FindChild("frog").transform.localPosition = localPosition;
 		localPosition = transform.FindChild("chairBackground").transform.localPosition;
-		localPosition.y -= screenHeightReminder;
+		localPosition.y -= screenHeightRemainder;
 		transform.FindChild("chairBackground").transform.localPosition = localPosition;
 		localPosition = transform.FindChild("chairForeground").transform.localPosition;
-		localPosition.y -= screenHeightReminder;
+		localPosition.y -= screenHeightRemainder;
 		transform.FindChild("chairForeground").transform.localPosition = localPosition;
 		
 		transform.position = new Vector3(transform.position.x, posFoldY, transform.position.z);

@@ -7,14 +7,14 @@ using Holoville.HOTween.Core;
 /// <summary>
 /// Runs the intro as a chain of HOTween tweens, each OnComplete starting the next step. The long
 /// version runs ShowFrog, ShowBlob, MoveToBlob0, ProcessBlob0, DestroyBlob0, MoveToBlob1,
-/// ProcessBlob1, DestroyBlob1, MoveToBlob, ProcessBlob, ShowFrogAfterScape, ShowBlobAfterScape and
+/// ProcessBlob1, DestroyBlob1, MoveToBlob, ProcessBlob, ShowFrogAfterEscape, ShowBlobAfterEscape and
 /// FinishIntro. The short version enters the chain at ProcessBlob.
 /// </summary>
 public class Intro : MonoBehaviour {
 	private const EaseType MOVE_CAMERA_EASE_TYPE = EaseType.EaseOutQuad;
 	private const EaseType MOVE_HAMMER_EASE_TYPE = EaseType.EaseOutQuad;
-	private const EaseType HAMMER_FALL_EASY_TYPE = EaseType.EaseOutQuad;
-	private const EaseType HAMMER_FOLD_EASY_TYPE = EaseType.EaseOutQuad;
+	private const EaseType HAMMER_FALL_EASE_TYPE = EaseType.EaseOutQuad;
+	private const EaseType HAMMER_FOLD_EASE_TYPE = EaseType.EaseOutQuad;
 	private const EaseType EXCLAMATION_EASE_TYPE = EaseType.EaseOutElastic;
 	private const float SHOW_FROG_ANIMATION_DELAY = 2.3f;
 	private const float SHOW_FROG_ANIMATION_DURATION = 1.5f;
@@ -147,7 +147,7 @@ public class Intro : MonoBehaviour {
 		// + 0.5 + 2 = -2.5.
 		hammerPosition.y = -App.SCREEN_HEIGHT_DIV_2 + 0.5f + 2f;
 		
-		HOTween.To(hammer, HAMMER_FALL_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FALL_EASY_TYPE).Delay(HAMMER_FALL_ANIMATION_DELAY).OnStart(OnStartProcessBlob).OnComplete(DestroyBlob0));
+		HOTween.To(hammer, HAMMER_FALL_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FALL_EASE_TYPE).Delay(HAMMER_FALL_ANIMATION_DELAY).OnStart(OnStartProcessBlob).OnComplete(DestroyBlob0));
 	}
 	
 	private void DestroyBlob0() {
@@ -161,7 +161,7 @@ public class Intro : MonoBehaviour {
 		Vector3 hammerPosition = hammer.position;
 		hammerPosition.y = hammerFoldedPositionY;
 		
-		HOTween.To(hammer, HAMMER_FOLD_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FOLD_EASY_TYPE).Delay(HAMMER_FOLD_ANIMATION_DELAY).OnStart(OnStartFoldingAfterDestroyBlob).OnComplete(MoveToBlob1));
+		HOTween.To(hammer, HAMMER_FOLD_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FOLD_EASE_TYPE).Delay(HAMMER_FOLD_ANIMATION_DELAY).OnStart(OnStartFoldingAfterDestroyBlob).OnComplete(MoveToBlob1));
 		
 		MasterAudio.PlaySound("hammerHitSfx");
 		MasterAudio.PlaySound("splashIntro1Sfx");
@@ -178,7 +178,7 @@ public class Intro : MonoBehaviour {
 		Vector3 hammerPosition = hammer.position;
 		hammerPosition.y = -App.SCREEN_HEIGHT_DIV_2 + 0.5f + 2f;
 		
-		HOTween.To(hammer, HAMMER_FALL_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FALL_EASY_TYPE).Delay(HAMMER_FALL_ANIMATION_DELAY).OnStart(OnStartProcessBlob).OnComplete(DestroyBlob1));
+		HOTween.To(hammer, HAMMER_FALL_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FALL_EASE_TYPE).Delay(HAMMER_FALL_ANIMATION_DELAY).OnStart(OnStartProcessBlob).OnComplete(DestroyBlob1));
 	}
 	
 	private void DestroyBlob1() {
@@ -191,7 +191,7 @@ public class Intro : MonoBehaviour {
 		Vector3 hammerPosition = hammer.position;
 		hammerPosition.y = hammerFoldedPositionY;
 		
-		HOTween.To(hammer, HAMMER_FOLD_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FOLD_EASY_TYPE).Delay(HAMMER_FOLD_ANIMATION_DELAY).OnStart(OnStartFoldingAfterDestroyBlob).OnComplete(MoveToBlob));
+		HOTween.To(hammer, HAMMER_FOLD_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FOLD_EASE_TYPE).Delay(HAMMER_FOLD_ANIMATION_DELAY).OnStart(OnStartFoldingAfterDestroyBlob).OnComplete(MoveToBlob));
 		
 		MasterAudio.PlaySound("hammerHitSfx");
 		MasterAudio.PlaySound("splashIntro0Sfx");
@@ -208,7 +208,7 @@ public class Intro : MonoBehaviour {
 		Vector3 hammerPosition = hammer.position;
 		hammerPosition.y = -App.SCREEN_HEIGHT_DIV_2 + 0.5f + 2f;
 		
-		HOTween.To(hammer, HAMMER_FALL_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FALL_EASY_TYPE).Delay(HAMMER_FALL_ANIMATION_DELAY).OnStart(OnStartProcessBlob).OnComplete(ShowFrogAfterScape));
+		HOTween.To(hammer, HAMMER_FALL_ANIMATION_DURATION, new TweenParms().Prop("position", hammerPosition).Ease(HAMMER_FALL_EASE_TYPE).Delay(HAMMER_FALL_ANIMATION_DELAY).OnStart(OnStartProcessBlob).OnComplete(ShowFrogAfterEscape));
 		
 		// Runs alongside the fall tween. The push comes at 0.9 s, before the fall lands at 1.25 s
 		// (1 s delay plus 0.25 s).
@@ -224,18 +224,18 @@ public class Intro : MonoBehaviour {
 	}
 
 	
-	private void ShowFrogAfterScape() {
+	private void ShowFrogAfterEscape() {
 		Vector3 cameraPosition = Camera.main.transform.position;
 		cameraPosition.y = frog.transform.position.y - App.SCREEN_HEIGHT_DIV_2 / 2f;
 		
-		HOTween.To(Camera.main.transform, SHOW_FROG_AFTER_ESCAPE_ANIMATION_DURATION, new TweenParms().Prop("position", cameraPosition).Ease(MOVE_CAMERA_EASE_TYPE).Delay(SHOW_FROG_AFTER_ESCAPE_ANIMATION_DELAY).OnStart(OnStartShowFrogAfterScape).OnComplete(ShowBlobAfterScape));
+		HOTween.To(Camera.main.transform, SHOW_FROG_AFTER_ESCAPE_ANIMATION_DURATION, new TweenParms().Prop("position", cameraPosition).Ease(MOVE_CAMERA_EASE_TYPE).Delay(SHOW_FROG_AFTER_ESCAPE_ANIMATION_DELAY).OnStart(OnStartShowFrogAfterEscape).OnComplete(ShowBlobAfterEscape));
 	}
 	
-	private void OnStartShowFrogAfterScape() {
+	private void OnStartShowFrogAfterEscape() {
 		MasterAudio.PlaySound("camera2Sfx");
 	}
 	
-	private void ShowBlobAfterScape() {
+	private void ShowBlobAfterEscape() {
 		frog.Play(Frog.ANIMATIONS.MOVE);
 		
 		Vector3 cameraPosition = Camera.main.transform.position;

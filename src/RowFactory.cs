@@ -377,7 +377,7 @@ public class RowFactory  {
 
 	// --------------- AUX ---------------
 
-	private static Tile AddTile(int columnIndex, float offset, int foregroundTextureIndex, int backgroundTextueIndex, int strength = 0, COLLECTABLE_TYPE type = COLLECTABLE_TYPE.NONE, bool showVein = false) {
+	private static Tile AddTile(int columnIndex, float offset, int foregroundTextureIndex, int backgroundTextureIndex, int strength = 0, COLLECTABLE_TYPE type = COLLECTABLE_TYPE.NONE, bool showVein = false) {
 		
 		// A tile with no collectable has a 25% chance of a coin, so coin odds apply on top of each
 		// level's own rolls.
@@ -387,7 +387,7 @@ public class RowFactory  {
 		
 		// The new row starts one tile below the bottom of the screen, then moves down by the
 		// fractional offset.
-		return (GameScene.instance.AddTile(foregroundTextureIndex, backgroundTextueIndex, strength, -2f + columnIndex, -1f - App.SCREEN_HEIGHT_DIV_2 + Tile.SIZE_DIV_2 + offset, type, showVein));
+		return (GameScene.instance.AddTile(foregroundTextureIndex, backgroundTextureIndex, strength, -2f + columnIndex, -1f - App.SCREEN_HEIGHT_DIV_2 + Tile.SIZE_DIV_2 + offset, type, showVein));
 	}
 
 }

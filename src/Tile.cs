@@ -28,7 +28,7 @@ public class Tile : MonoBehaviour {
 		private Transform foreground, background;
 		private GameObject overlayGO;
 
-		private SpriteRenderer foreGroundSpriteRenderer, backgroundSpriteRenderer;
+		private SpriteRenderer foregroundSpriteRenderer, backgroundSpriteRenderer;
 
 		public int strength;
 		public COLLECTABLE_TYPE collectableType;
@@ -57,14 +57,14 @@ public class Tile : MonoBehaviour {
 
 		private void InitializeTextures() {
 			
-			foreGroundSpriteRenderer = foreground.GetComponent<SpriteRenderer>() as SpriteRenderer;
+			foregroundSpriteRenderer = foreground.GetComponent<SpriteRenderer>() as SpriteRenderer;
 			backgroundSpriteRenderer = background.GetComponent<SpriteRenderer>() as SpriteRenderer;
 			
 			// A -1 foreground makes an already-dug tile that shows only its background.
 			if(foregroundTextureIndex != -1) {
 				
-				foreGroundSpriteRenderer.sprite = Sprite.Create(Resources.Load("Textures/texture" + foregroundTextureIndex) as Texture2D ,SPRITE_RECT, SPRITE_PIVOT, TEXTURE_SIZE);
-				foreGroundSpriteRenderer.material.SetTexture("_BumpMap", Resources.Load("Textures/texture" + foregroundTextureIndex + "Normal") as Texture2D);
+				foregroundSpriteRenderer.sprite = Sprite.Create(Resources.Load("Textures/texture" + foregroundTextureIndex) as Texture2D ,SPRITE_RECT, SPRITE_PIVOT, TEXTURE_SIZE);
+				foregroundSpriteRenderer.material.SetTexture("_BumpMap", Resources.Load("Textures/texture" + foregroundTextureIndex + "Normal") as Texture2D);
 
 				backgroundSpriteRenderer.enabled = false;
 
@@ -130,7 +130,7 @@ public class Tile : MonoBehaviour {
 
 				}else {
 					
-					foreGroundSpriteRenderer.material.SetColor("_Color", DAMAGE_COLOR);
+					foregroundSpriteRenderer.material.SetColor("_Color", DAMAGE_COLOR);
 
 				}
 			}

@@ -6,7 +6,7 @@ using System;
 public class Utils
 {
 	public const float DEG_TO_RAD = 0.017453292f;
-	public const float RAD_TO_DEF = 57.295776f;
+	public const float RAD_TO_DEG = 57.295776f;
 	
 	private const string GAME_NAME = "BLOB & FROG";
 	private const string GAME_URL = "https://itunes.apple.com/app/id888738436";
