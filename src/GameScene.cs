@@ -276,7 +276,7 @@ public class GameScene : MonoBehaviour
 						tile.Damage();
 						
 						// explosion
-						GameObject explosionIns = Instantiate(Resources.Load("Prefabs/explosionMobile") as GameObject) as GameObject;
+						GameObject explosionIns = Instantiate(Resources.Load(Paths.EXPLOSION_PREFAB) as GameObject) as GameObject;
 						explosionIns.transform.position = new Vector3(tile.transform.position.x, tile.transform.position.y, explosionIns.transform.position.z);
 						
 						if (tile.collectableType != COLLECTABLE_TYPE.NONE)
@@ -340,7 +340,7 @@ public class GameScene : MonoBehaviour
 		if (yPos > ELECTRICITY_LIMIT || yPos < -ELECTRICITY_LIMIT)
 		{
 			// electricity
-			GameObject electricityIns = Instantiate(Resources.Load("Prefabs/electricityMobile") as GameObject) as GameObject;
+			GameObject electricityIns = Instantiate(Resources.Load(Paths.ELECTRICITY_PREFAB) as GameObject) as GameObject;
 			electricityIns.transform.parent = blob.transform;
 			electricityIns.transform.localPosition = Vector3.zero;
 
@@ -375,7 +375,7 @@ public class GameScene : MonoBehaviour
 					Vector3 pos = collectable.transform.position;
 					
 					// stars
-					GameObject starsIns = Instantiate(Resources.Load("Prefabs/starsMobile") as GameObject) as GameObject;
+					GameObject starsIns = Instantiate(Resources.Load(Paths.STARS_PREFAB) as GameObject) as GameObject;
 					pos.z = starsIns.transform.position.z;
 					starsIns.transform.position = pos;
 					
@@ -511,7 +511,7 @@ public class GameScene : MonoBehaviour
 		light.position = new Vector3(0, 0, light.position.z);
 		Destroy(blob.gameObject);
 
-		GameObject splashIns = Instantiate(Resources.Load("Prefabs/splashMobile") as GameObject) as GameObject;
+		GameObject splashIns = Instantiate(Resources.Load(Paths.SPLASH_PREFAB) as GameObject) as GameObject;
 		splash = splashIns.transform;
 		// Destroy takes effect at end of frame, so the blob's transform can still be read here.
 		splash.position = new Vector3(blob.transform.position.x, blob.transform.position.y, splashIns.transform.position.z);
@@ -535,7 +535,7 @@ public class GameScene : MonoBehaviour
 		// Uses the same times-10 scale as the depth display.
 		App.depth = Mathf.FloorToInt(totalProgress * COLLECTED_ANIMATION_FACTOR);
 		
-		Instantiate(Resources.Load(win ? "Prefabs/blobWins" : "Prefabs/frogWins") as GameObject);
+		Instantiate(Resources.Load(win ? Paths.BLOB_WINS_PREFAB : Paths.FROG_WINS_PREFAB) as GameObject);
 
 		MasterAudio.StopPlaylist();
 		MasterAudio.PlaySound(win ? "gameOverWinSfx" : "gameOverLoseSfx");
@@ -545,7 +545,7 @@ public class GameScene : MonoBehaviour
 	
 	public Tile AddTile(int foregroundTextureIndex, int backgroundTextureIndex, int strength, float posX, float posY, COLLECTABLE_TYPE type = COLLECTABLE_TYPE.NONE, bool showVein = false)
 	{
-		GameObject tileIns = Instantiate(Resources.Load("Prefabs/tileMobile") as GameObject) as GameObject;
+		GameObject tileIns = Instantiate(Resources.Load(Paths.TILE_PREFAB) as GameObject) as GameObject;
 		tileIns.transform.parent = tilesGO.transform;
 		Tile tile = tileIns.GetComponent<Tile>();
 		tile.Initialize(foregroundTextureIndex, backgroundTextureIndex, strength, new Vector2(posX, posY), type, showVein);
@@ -556,7 +556,7 @@ public class GameScene : MonoBehaviour
 	
 	private void SpawnCollectable(COLLECTABLE_TYPE type, Vector3 position)
 	{
-		GameObject collectableIns = Instantiate(Resources.Load("Prefabs/collectable") as GameObject) as GameObject;
+		GameObject collectableIns = Instantiate(Resources.Load(Paths.COLLECTABLE_PREFAB) as GameObject) as GameObject;
 		collectableIns.transform.position = new Vector3(position.x, position.y, collectableIns.transform.position.z);
 		Collectable collectable = collectableIns.GetComponent<Collectable>();
 		collectable.Initialize(type);

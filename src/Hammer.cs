@@ -283,7 +283,7 @@ public class Hammer : MonoBehaviour
 	
 	private void ShowHit()
 	{
-		GameObject hitIns = Instantiate(Resources.Load("Prefabs/hammerHitMobile") as GameObject) as GameObject;
+		GameObject hitIns = Instantiate(Resources.Load(Paths.HAMMER_HIT_PREFAB) as GameObject) as GameObject;
 		hitIns.transform.position = new Vector3(transform.position.x, transform.position.y - HEAD_HEIGHT_DIV_2, hitIns.transform.position.z);
 
 		MasterAudio.PlaySound("hammerHitSfx");
@@ -418,7 +418,7 @@ public class Hammer : MonoBehaviour
 		// The frog gets stars instead of an explosion prefab.
 		if (transform.gameObject.name != "frog")
 		{
-			GameObject explosionIns = Instantiate(Resources.Load("Prefabs/explosionMobile") as GameObject) as GameObject;
+			GameObject explosionIns = Instantiate(Resources.Load(Paths.EXPLOSION_PREFAB) as GameObject) as GameObject;
 			pos = explosionIns.transform.position;
 			pos.x = transform.position.x;
 			pos.y = transform.position.y;
@@ -438,7 +438,7 @@ public class Hammer : MonoBehaviour
 			GameScene.instance.GameOver(true);
 
 			// stars
-			GameObject starsIns = Instantiate(Resources.Load("Prefabs/starsMobile") as GameObject) as GameObject;
+			GameObject starsIns = Instantiate(Resources.Load(Paths.STARS_PREFAB) as GameObject) as GameObject;
 			pos = starsIns.transform.position;
 			pos.x = transform.position.x;
 			pos.y = transform.position.y;

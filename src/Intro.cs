@@ -282,7 +282,7 @@ public class Intro : MonoBehaviour {
 	private void Update() {
 		if(saw != null) {
 			// Turns 10 degrees per frame, so the spin speed depends on the frame rate.
-			saw.Rotate(Vector3.forward, 10f);
+			saw.Rotate(Vector3.forward, Hammer.SAW_ANGULAR_SPEED);
 		}
 		
 		// Self-destructs once the object is more than a full screen above the top edge. With a

@@ -56,14 +56,14 @@ public class MainBlobNPC : BlobNPC {
 		float dy = dadLeft ? dadLeftTargetPosition.y : target.position.y - transform.position.y;
 		float radians = Mathf.Atan2(dy, dx);
 		// The pupil sits 0.05 units from the eye centre, pointing along the gaze angle.
-		tempPupilLocalPosition.x = Mathf.Cos(radians) * 0.05f;
-		tempPupilLocalPosition.y = Mathf.Sin(radians) * 0.05f;
+		tempPupilLocalPosition.x = Mathf.Cos(radians) * EYE_RADIUS;
+		tempPupilLocalPosition.y = Mathf.Sin(radians) * EYE_RADIUS;
 		
 		pupil.transform.localPosition = tempPupilLocalPosition;
 		
 		if(eyeState != EYE_STATE.BLINKING) {
 			eyeState = EYE_STATE.IDLE;
-			if(Random.value < 0.01f) {
+			if(Random.value < BLINK_RANDOM_FACTOR) {
 				eyeState = EYE_STATE.BLINKING;
 			}
 		}
@@ -78,7 +78,7 @@ public class MainBlobNPC : BlobNPC {
 		}
 		
 		// Each frame closes a third of the remaining gap to the target scale.
-		tempEyeScale += (eyeTargetScale - tempEyeScale) / 3f;
+		tempEyeScale += (eyeTargetScale - tempEyeScale) / EYE_ANIMATION_FACTOR;
 		
 		eye.localScale = tempEyeScale;
 

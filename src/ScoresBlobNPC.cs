@@ -52,7 +52,7 @@ public class ScoresBlobNPC : BlobNPC {
 		
 		// Moves a third of the way toward the target each frame, so it eases without a fixed
 		// duration.
-		tempEyeScale += (eyeTargetScale - tempEyeScale) / 3;
+		tempEyeScale += (eyeTargetScale - tempEyeScale) / EYE_ANIMATION_FACTOR;
 		eye.localScale = tempEyeScale;
 		
 		// Once the eye is nearly closed the blink ends and the next frame opens it again.
