@@ -429,8 +429,8 @@ public class GameScene : MonoBehaviour
 		{
 			// Closes a twentieth of the gap per frame and snaps once within 0.1. Example: showing
 			// 0 of 100 moves to 5.
-			displayedPoints += (points - displayedPoints) / (COLLECTED_ANIMATION_FACTOR * 2);
-			if (points - displayedPoints < COLLECTED_POSITION_THRESHOLD)
+			displayedPoints += (points - displayedPoints) / 20;
+			if (points - displayedPoints < 0.1f)
 			{
 				displayedPoints = points;
 			}
@@ -444,7 +444,7 @@ public class GameScene : MonoBehaviour
 		}
 		
 		// Depth is total scroll times 10, so 2.37 units shows as 23.
-		depthText.text = Mathf.FloorToInt(totalProgress * COLLECTED_ANIMATION_FACTOR).ToString();
+		depthText.text = Mathf.FloorToInt(totalProgress * 10).ToString();
 	}
 	
 	public void StartGame()
@@ -533,7 +533,7 @@ public class GameScene : MonoBehaviour
 	{
 		App.score = points;
 		// Uses the same times-10 scale as the depth display.
-		App.depth = Mathf.FloorToInt(totalProgress * COLLECTED_ANIMATION_FACTOR);
+		App.depth = Mathf.FloorToInt(totalProgress * 10);
 		
 		Instantiate(Resources.Load(win ? Paths.BLOB_WINS_PREFAB : Paths.FROG_WINS_PREFAB) as GameObject);
 

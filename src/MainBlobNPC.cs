@@ -82,7 +82,7 @@ public class MainBlobNPC : BlobNPC {
 		
 		eye.localScale = tempEyeScale;
 
-	 	if(tempEyeScale.y > EYE_IDLE_TARGET_SCALE.y + JUMP_RANDOM_FACTOR) { // Blob is afraid
+	 	if(tempEyeScale.y > EYE_IDLE_TARGET_SCALE.y + 0.1f) { // Blob is afraid
 			pupil.localScale = tempEyeScale * PUPIL_AFRAID_SCALE_MULTIPLIER;
 		} else {
 			pupil.localScale = PUPIL_SCALE;

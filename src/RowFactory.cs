@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class RowFactory  {
 
-	private const int INITIAL_ROW_COUNT = 16;
-
 	private const float COIN_RANDOM_FACTOR = 0.25f;
 
 	// Initial row
@@ -59,7 +57,7 @@ public class RowFactory  {
 			
 			AddLevel0Row(row, offset);
 			
-		}else if(totalProgressInt < INITIAL_ROW_COUNT) {
+		}else if(totalProgressInt < 16) {
 			
 			AddLevel1Row(row, offset);
 			
@@ -199,7 +197,7 @@ public class RowFactory  {
 			}
 		}else if(row == 2) {
 			for(int i = 0; i < 5; i++) {
-				if(Random.value < COIN_RANDOM_FACTOR) {	
+				if(Random.value < 0.25f) {
 					AddTile(i, offset, 17, 10, 0, COLLECTABLE_TYPE.GEM);
 				}else{
 					AddTile(i, offset, 9, 10);
