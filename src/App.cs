@@ -16,9 +16,9 @@ public class App : MonoBehaviour {
 	/// one unit is 216 pixels.
 	/// </summary>
 	public static float PIXEL_TO_UNITS = Screen.width / 5f;
-	public static float SCREEN_WIDTH = (float)Screen.width / PIXEL_TO_UNITS;
+	public static float SCREEN_WIDTH = Screen.width / PIXEL_TO_UNITS;
 	public static float SCREEN_WIDTH_DIV_2 = SCREEN_WIDTH / 2f;
-	public static float SCREEN_HEIGHT = (float)Screen.height / PIXEL_TO_UNITS;
+	public static float SCREEN_HEIGHT = Screen.height / PIXEL_TO_UNITS;
 	public static float SCREEN_HEIGHT_DIV_2 = SCREEN_HEIGHT / 2f;
 
 	/// <summary>

@@ -385,7 +385,7 @@ public class RowFactory  {
 		
 		// The new row starts one tile below the bottom of the screen, then moves down by the
 		// fractional offset.
-		return (GameScene.instance.AddTile(foregroundTextureIndex, backgroundTextureIndex, strength, -2f + columnIndex, -1f - App.SCREEN_HEIGHT_DIV_2 + Tile.SIZE_DIV_2 + offset, type, showVein));
+		return GameScene.instance.AddTile(foregroundTextureIndex, backgroundTextureIndex, strength, -2f + columnIndex, -1f - App.SCREEN_HEIGHT_DIV_2 + Tile.SIZE_DIV_2 + offset, type, showVein);
 	}
 
 }

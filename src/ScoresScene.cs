@@ -146,7 +146,7 @@ public class ScoresScene : MonoBehaviour {
 	private void InitializeCamera () {
 		
 		// Half the screen height in world units, so one unit is PIXEL_TO_UNITS pixels.
-		Camera.main.orthographicSize = Screen.height/2f * 1 / (float) App.PIXEL_TO_UNITS;
+		Camera.main.orthographicSize = Screen.height/2f * 1 / App.PIXEL_TO_UNITS;
 		
 	}
 	

@@ -57,8 +57,8 @@ public class Tile : MonoBehaviour {
 
 		private void InitializeTextures() {
 			
-			foregroundSpriteRenderer = foreground.GetComponent<SpriteRenderer>() as SpriteRenderer;
-			backgroundSpriteRenderer = background.GetComponent<SpriteRenderer>() as SpriteRenderer;
+			foregroundSpriteRenderer = foreground.GetComponent<SpriteRenderer>();
+			backgroundSpriteRenderer = background.GetComponent<SpriteRenderer>();
 			
 			// A -1 foreground makes an already-dug tile that shows only its background.
 			if(foregroundTextureIndex != -1) {
